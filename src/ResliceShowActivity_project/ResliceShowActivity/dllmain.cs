@@ -1,0 +1,16 @@
+using System.Windows;
+using System.Windows.Controls;
+using NovelGeneralCreatorNS;
+using ResliceShowActivity;
+
+namespace NovelGeneralFactoryNS
+{
+    public class DllMain
+    {
+        public INovelGeneralCreator CreateGFCreator()
+        {
+            NovelGFCreator creator = new NovelGFCreator();
+            return creator;
+        }
+    }
+}
