@@ -39,21 +39,15 @@ namespace VTKInterface
         {
             T[] data = new T[para.dimX * para.dimY * para.dimZ];
             Array.Copy(buffer, data, data.Length);
-            lock (m_volumes)
-            {
-                Int64 index = m_volumes.Count + 1;
-                m_volumes[index] = new Volume { Data = data, Para = para };
-                return index;
-            }
+            Int64 index = m_volumes.Count + 1;
+            m_volumes[index] = new Volume { Data = data, Para = para };
+            return index;
         }
 
         private static int GetSlice<T>(T[] buffer, ref ImageDataPara para, Int64 index, double[] axis, double angle, double[] targetPos)
         {
             Volume volume;
-            lock (m_volumes)
-            {
-                m_volumes.TryGetValue(index, out volume);
-            }
+            m_volumes.TryGetValue(index, out volume);
             T[] data = volume?.Data as T[];
             if (data == null)
             {
