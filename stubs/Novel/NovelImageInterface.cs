@@ -1,5 +1,6 @@
 // Stand-in for the Novel host: its image window, which draws the controller's NovelInstance as a plain grayscale bitmap.
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -63,7 +64,10 @@ namespace NovelImageInterface
                 return;
             }
             bool gray8 = instance.GetBitsAllocated() == 8;
-            Array pixels = gray8 ? (Array)instance.GetPixelData<byte>() : instance.GetPixelData<ushort>();
+            // signed pixels are moved up by half their range (the sign bit flipped), so the lowest value draws black
+            int flip = instance.IsSigned() ? (gray8 ? 0x80 : 0x8000) : 0;
+            Array pixels = gray8 ? (Array)instance.GetPixelData<byte>().Select(p => (byte)(p ^ flip)).ToArray()
+                : instance.GetPixelData<ushort>().Select(p => (ushort)(p ^ flip)).ToArray();
             m_image.Source = BitmapSource.Create(instance.Width, instance.Height, 96, 96, gray8 ? PixelFormats.Gray8 : PixelFormats.Gray16,
                 null, pixels, instance.Width * (gray8 ? 1 : 2));
         }

@@ -252,12 +252,7 @@ namespace ResliceShowActivity
                     datapara.bytesInBuffer = m_safeBufferLen * 2;
                     short[] buffer_short = new short[m_safeBufferLen];
                     bytesReturn = VTKInterface.VTKInterface.getSlice_short_(buffer_short, ref datapara, m_Idx4DataSrc, axis, angle, targetPos);
-                    ushort[] ubuffer_short = new ushort[datapara.bytesInBuffer / 2];
-                    for (int i = 0; i < ubuffer_short.Length; i++)
-                    {
-                        ubuffer_short[i] = (ushort)buffer_short[i];
-                    }
-                    in1.CreateImage<ushort>((ushort)datapara.dimX, (ushort)datapara.dimY, 16, 16, 15, false, ubuffer_short);
+                    in1.CreateImage<short>((ushort)datapara.dimX, (ushort)datapara.dimY, 16, 16, 15, true, buffer_short);
                     break;
                 case "ushort":
                     datapara.bytesInBuffer = m_safeBufferLen * 2;
