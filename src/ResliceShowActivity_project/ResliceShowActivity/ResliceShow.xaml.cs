@@ -232,7 +232,7 @@ namespace ResliceShowActivity
 
 
             VTKInterface.VTKInterface.ImageDataPara datapara = new VTKInterface.VTKInterface.ImageDataPara();
-            NovelInstance in1 = new NovelInstance(string.Format("{0:O}", DateTime.Now), null);
+            NovelInstance sliceInstance = new NovelInstance(string.Format("{0:O}", DateTime.Now), null);
             int bytesReturn = 0;
             switch (m_pixelType)
             {
@@ -240,25 +240,25 @@ namespace ResliceShowActivity
                     datapara.bytesInBuffer = m_safeBufferLen;
                     byte[] buffer_uchar = new byte[m_safeBufferLen];
                     bytesReturn = VTKInterface.VTKInterface.getSlice_unsignedchar_(buffer_uchar, ref datapara, m_Idx4DataSrc, axis, angle, targetPos);
-                    in1.CreateImage<byte>((ushort)datapara.dimX, (ushort)datapara.dimY, 8, 8, 7, false, buffer_uchar);
+                    sliceInstance.CreateImage<byte>((ushort)datapara.dimX, (ushort)datapara.dimY, 8, 8, 7, false, buffer_uchar);
                     break;
                 case "SByte":
                     datapara.bytesInBuffer = m_safeBufferLen;
                     sbyte[] buffer_char = new sbyte[m_safeBufferLen];
                     bytesReturn = VTKInterface.VTKInterface.getSlice_char_(buffer_char, ref datapara, m_Idx4DataSrc, axis, angle, targetPos);
-                    in1.CreateImage<sbyte>((ushort)datapara.dimX, (ushort)datapara.dimY, 8, 8, 7, true, buffer_char);
+                    sliceInstance.CreateImage<sbyte>((ushort)datapara.dimX, (ushort)datapara.dimY, 8, 8, 7, true, buffer_char);
                     break;
                 case "short":
                     datapara.bytesInBuffer = m_safeBufferLen * 2;
                     short[] buffer_short = new short[m_safeBufferLen];
                     bytesReturn = VTKInterface.VTKInterface.getSlice_short_(buffer_short, ref datapara, m_Idx4DataSrc, axis, angle, targetPos);
-                    in1.CreateImage<short>((ushort)datapara.dimX, (ushort)datapara.dimY, 16, 16, 15, true, buffer_short);
+                    sliceInstance.CreateImage<short>((ushort)datapara.dimX, (ushort)datapara.dimY, 16, 16, 15, true, buffer_short);
                     break;
                 case "ushort":
                     datapara.bytesInBuffer = m_safeBufferLen * 2;
-                    ushort[] ubuffer_ushort = new ushort[m_safeBufferLen];
-                    bytesReturn = VTKInterface.VTKInterface.getSlice_unsignedshort_(ubuffer_ushort, ref datapara, m_Idx4DataSrc, axis, angle, targetPos);
-                    in1.CreateImage<ushort>((ushort)datapara.dimX, (ushort)datapara.dimY, 16, 16, 15, false, ubuffer_ushort);
+                    ushort[] buffer_ushort = new ushort[m_safeBufferLen];
+                    bytesReturn = VTKInterface.VTKInterface.getSlice_unsignedshort_(buffer_ushort, ref datapara, m_Idx4DataSrc, axis, angle, targetPos);
+                    sliceInstance.CreateImage<ushort>((ushort)datapara.dimX, (ushort)datapara.dimY, 16, 16, 15, false, buffer_ushort);
                     break;
                 default:
                     break;
@@ -267,7 +267,7 @@ namespace ResliceShowActivity
             m_drawingController.SetDrawingObject(null);
             m_drawingWnd.InvalidateDrawingWnd();
 
-            m_drawingController.SetDrawingObject(in1);
+            m_drawingController.SetDrawingObject(sliceInstance);
             m_drawingWnd.InvalidateDrawingWnd();
         }
 
