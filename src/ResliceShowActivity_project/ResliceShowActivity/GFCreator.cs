@@ -15,8 +15,7 @@ namespace ResliceShowActivity
         {
             if ("ResliceShowActivity" == strClassName)
             {
-                ResliceShowActivity activity = new ResliceShowActivity();
-                return activity;
+                return new ResliceShowActivity();
             }
 
             return null;

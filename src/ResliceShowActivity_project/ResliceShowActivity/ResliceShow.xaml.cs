@@ -286,7 +286,7 @@ namespace ResliceShowActivity
                 foreach (string file in ofd.FileNames)
                 {
                     NovelStudyTree.Instance().OpenDicomFile(file, ref instanceList);
-                    instancesAll.AddRange(instanceList.ToArray());
+                    instancesAll.AddRange(instanceList);
                 }
                 if (instancesAll.Count < 1)
                     return;

@@ -9,8 +9,7 @@ namespace NovelGeneralFactoryNS
     {
         public INovelGeneralCreator CreateGFCreator()
         {
-            NovelGFCreator creator = new NovelGFCreator();
-            return creator;
+            return new NovelGFCreator();
         }
     }
 }
